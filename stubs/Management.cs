@@ -1,7 +1,6 @@
 // Stand-in for Windows' WMI (System.Management) off Windows, with only the members that
 // ProgramProcessing calls. The devices come from the text file norlemex_devices.txt next to the
 // program, one device a line as "Description|Caption"; no file means no devices.
-using System;
 using System.Collections.Generic;
 using System.IO;
 

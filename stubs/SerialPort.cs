@@ -2,7 +2,6 @@
 // pseudo-terminal nor raises DataReceived. Only the members that ProgramProcessing calls: the port
 // name is opened as a device file next to the program (such as the link COM7 that socat makes), and
 // a reader thread raises DataReceived when bytes arrive.
-using System.IO;
 using System.Text;
 using System.Threading;
 
