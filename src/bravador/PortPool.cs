@@ -115,7 +115,10 @@ namespace bravador
                     bool hasExited = false;
                     try
                     {
-                        hasExited = !Process.GetProcessById(Int32.Parse(info[1])).HasExited;
+                        using (Process process = Process.GetProcessById(Int32.Parse(info[1])))
+                        {
+                            hasExited = !process.HasExited;
+                        }
                     }
                     catch (Exception ex)
                     {
