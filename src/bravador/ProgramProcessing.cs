@@ -137,12 +137,12 @@ namespace bravador
                         Util.WriteDebug(ex.StackTrace);
                     }
 
-                    // Closes the port after a failed Open so the next try can claim it. sp stays
-                    // non-null, so IsSerialPortInitialized still returns true after all tries
-                    // fail.
+                    // Closes the port after a failed Open so the next try can claim it, and clears
+                    // sp so IsSerialPortInitialized returns false after all tries fail.
                     if (!isPortInitialized && sp != null)
                     {
                         sp.Close();
+                        sp = null;
                     }
 
                     loopCount++;
@@ -212,9 +212,11 @@ namespace bravador
         {
             try
             {
-                if (sp.BytesToRead > 0)
+                // ShutDownProcesses may set sp to null while this runs, so it is read once.
+                SerialPort port = sp;
+                if (port != null && port.BytesToRead > 0)
                 {
-                    string jsonRcv = sp.ReadExisting();
+                    string jsonRcv = port.ReadExisting();
 
                     serialPortDataReceived(jsonRcv);
                 }
@@ -244,10 +246,11 @@ namespace bravador
                 bankClient = new TcpClient();
                 Util.WriteDebug("Establishing Bank Connection to " + ip + ", " + port + "...");
 
-                // A connect that times out is left pending and bankClient is not closed here.
+                // A connect that times out is cancelled by closing bankClient.
                 bool connected = bankClient.BeginConnect(ip, port, null, null).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(10));
                 if (!connected)
                 {
+                    bankClient.Close();
                     generalProgramEvent(Util.GeneralMessage.BANK_CONNECT_TIMEOUT);
                 }
                 else
@@ -311,8 +314,9 @@ namespace bravador
                         receiveResponse[i] = receiveData[i];
                     }
 
-                    // A read of 0 bytes means the host closed the link. The flag then stops the
-                    // loop and makes sure the disconnect is reported only once.
+                    // A read of 0 bytes, or a failed read, means the host closed or reset the link.
+                    // The flag then stops the loop and makes sure the disconnect is reported only
+                    // once.
                     if (intLength != 0)
                     {
                         bankDataReceived(receiveResponse);
@@ -330,6 +334,11 @@ namespace bravador
                 {
                     Util.WriteDebug(ex.Message);
                     Util.WriteDebug(ex.StackTrace);
+                    if (isBankReading)
+                    {
+                        isBankReading = false;
+                        generalProgramEvent(Util.GeneralMessage.BANK_DISCONNECTED);
+                    }
                 }
             }
         }
