@@ -36,7 +36,7 @@ namespace bravador
             // Entries for processes that have exited are dropped first, so their ports can be
             // handed out again.
             RecyclePoolData();
-            string availablePoolString = ReadPoolData();
+            string storedPoolString = ReadPoolData();
             // Split always returns at least one element, so this branch is never taken; an empty
             // poolString yields the port "".
             if (availablePortList.Length == 0)
@@ -44,7 +44,7 @@ namespace bravador
                 return null;
             }
 
-            if (availablePoolString == null)
+            if (storedPoolString == null)
             {
                 nextPort = availablePortList[0];
                 string addPoolString = nextPort + "=" + currentProcessID;
@@ -55,12 +55,12 @@ namespace bravador
                 // After recycling, an empty pool is stored as the encryption of "", so this path
                 // also runs for an empty pool. That empty entry is kept and adds "" to
                 // allocatedPorts.
-                string[] availablePorts = Util.DecryptString(availablePoolString).Split(';');
+                string[] poolEntries = Util.DecryptString(storedPoolString).Split(';');
                 List<string> allocatedPorts = new List<string>();
 
-                foreach (string port in availablePorts)
+                foreach (string entry in poolEntries)
                 {
-                    string[] info = port.Split('=');
+                    string[] info = entry.Split('=');
                     allocatedPorts.Add(info[0]);
 
                     if (!newPoolString.Equals(""))
@@ -68,7 +68,7 @@ namespace bravador
                         newPoolString += ";";
                     }
 
-                    newPoolString += port;
+                    newPoolString += entry;
                 }
 
                 foreach (string availablePort in availablePortList)
@@ -97,41 +97,40 @@ namespace bravador
         }
 
         /// <summary>
-        /// Keeps only entries whose process ID is still running. The variable named hasExited
-        /// actually means "still alive". An entry that cannot be parsed, or whose process is gone,
-        /// is dropped.
+        /// Keeps only entries whose process ID is still running. An entry that cannot be parsed, or
+        /// whose process is gone, is dropped.
         /// </summary>
         private void RecyclePoolData()
         {
-            string availablePoolString = ReadPoolData();
+            string storedPoolString = ReadPoolData();
             string newPoolString = "";
-            if (availablePoolString != null)
+            if (storedPoolString != null)
             {
-                string[] availablePorts = Util.DecryptString(availablePoolString).Split(';');
-                foreach (string port in availablePorts)
+                string[] poolEntries = Util.DecryptString(storedPoolString).Split(';');
+                foreach (string entry in poolEntries)
                 {
-                    string[] info = port.Split('=');
+                    string[] info = entry.Split('=');
 
-                    bool hasExited = false;
+                    bool isRunning = false;
                     try
                     {
                         using (Process process = Process.GetProcessById(Int32.Parse(info[1])))
                         {
-                            hasExited = !process.HasExited;
+                            isRunning = !process.HasExited;
                         }
                     }
                     catch (Exception ex)
                     {
-                        hasExited = false;
+                        isRunning = false;
                     }
-                    if (hasExited)
+                    if (isRunning)
                     {
                         if (!newPoolString.Equals(""))
                         {
                             newPoolString += ";";
                         }
 
-                        newPoolString += port;
+                        newPoolString += entry;
                     }
                 }
             }
