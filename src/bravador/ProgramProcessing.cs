@@ -83,8 +83,8 @@ namespace bravador
                 do
                 {
                     // This GUID is the standard Windows device class for ports (COM and LPT).
-                    ManagementObjectSearcher ser = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE ClassGuid=\"{4d36e978-e325-11ce-bfc1-08002be10318}\"");
-                    foreach (ManagementObject queryObj in ser.Get())
+                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE ClassGuid=\"{4d36e978-e325-11ce-bfc1-08002be10318}\"");
+                    foreach (ManagementObject queryObj in searcher.Get())
                     {
                         if (queryObj.GetPropertyValue("Description").Equals("Newland HS-USB Android GPS 9120 MI_02"))
                         {

@@ -63,10 +63,10 @@ namespace bravador
         private string[] ReadFile()
         {
             // Stays null on a read failure; callers must treat null as an unreadable log.
-            string[] tmp = null;
+            string[] lines = null;
             try
             {
-                tmp = File.ReadAllLines(filePath);
+                lines = File.ReadAllLines(filePath);
             }
             catch (Exception ex)
             {
@@ -74,7 +74,7 @@ namespace bravador
                 Util.WriteDebug(ex.StackTrace);
                 generalProgramEvent(Util.GeneralMessage.CONFIG_GENERAL_ERROR);
             }
-            return tmp;
+            return lines;
         }
 
         private void WriteFile(string data)
